@@ -51,7 +51,7 @@ namespace website_error_finder
             }
             catch (Exception)
             {
-                errorMessages.Add("Please enter a valid number for number of concurrent crawl tasks ro run");
+                errorMessages.Add("Please enter a valid number for the delay between requests");
                 new ShowErrors(this, errorMessages);
                 return;
             }

@@ -180,6 +180,7 @@ namespace website_error_finder
             // A fresh token source each run: a cancelled one cannot be reset, and the workers
             // check this field.
             tokenSource2 = new CancellationTokenSource();
+            ct = tokenSource2.Token;
             string host = "";
             if (!WebsiteURLTextBox.Text.ToLower().StartsWith("http"))
             {
