@@ -168,10 +168,11 @@ namespace bloated_image_finder_np
                                     {
                                         // Blocking on the task keeps the method synchronous; a
                                         // failed request surfaces as an AggregateException caught
-                                        // below.
-                                        var getTask = httpClient.GetStreamAsync(imageResult.URLForImageAbsolute);
+                                        // below. The body is held in a MemoryStream so the readers
+                                        // below and a later cache hit can rewind it.
+                                        var getTask = httpClient.GetByteArrayAsync(imageResult.URLForImageAbsolute);
                                         getTask.Wait();
-                                        imageStream = getTask.Result;
+                                        imageStream = new MemoryStream(getTask.Result);
 
                                         // A second request for the same URL, used only to read the
                                         // Content-Length header.
