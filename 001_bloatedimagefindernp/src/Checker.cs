@@ -63,6 +63,10 @@ namespace bloated_image_finder_np
                 DataHolder.ImageProblemsFound += 1;
             }            
 
+            // Only absolute links on the crawled host are handed on, so the crawl stays on the site.
+            URLCheckResultObject.NewListOFURLSToCheck = findInternalUrls(URL.URLAddress, urlDownloadResult.html)
+                .Where(link => isItAHtmlFile(link.destinationURL) && new Uri(link.destinationURL).Host == URL.Host).ToList();
+
             return URLCheckResultObject;
         }
 

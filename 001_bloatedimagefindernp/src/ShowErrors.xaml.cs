@@ -1,6 +1,8 @@
 /*
  * Partial error-list window holding an untyped reference back to the main window.
  */
+using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
@@ -16,5 +18,30 @@ namespace bloated_image_finder_np
         /// Typed as object, so members of the main window need a cast before use.
         /// </summary>
         public object _mainWindow;
+
+        /// <summary>
+        /// Modal: the constructor returns once the user has closed the list.
+        /// </summary>
+        public ShowErrors(dynamic mainWindow, List<string> ErrorsToShow)
+        {
+            InitializeComponent();
+            _mainWindow = mainWindow;
+            ErrorToShowLabel.Text = string.Join(Environment.NewLine, ErrorsToShow);
+
+            try
+            {
+                Owner = Window.GetWindow(mainWindow);
+                WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                this.ShowDialog();
+            }
+            catch
+            {
+            }
+        }
+
+        private void button_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
     }
 }
