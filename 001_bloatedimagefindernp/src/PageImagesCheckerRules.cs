@@ -55,7 +55,7 @@ namespace bloated_image_finder_np
                 new MagickImageInfo(stream);
                 return true;
             }
-            catch (MagickException)
+            catch (System.Exception)
             {
                 return false;
             }
