@@ -70,6 +70,20 @@ public class WebsiteErrorFinderTests
     }
 
     [Fact]
+    public void PageRequestWaitsForTheCrawlDelay()
+    {
+        using var site = new TestSite();
+        Settings.Default.RequestDelayCount = 1;
+        CrawlConnectionManager.LastConnectionTimeForCrawl = System.DateTime.UtcNow;
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+
+        Check(site, "/missing.html");
+
+        Assert.True(clock.ElapsedMilliseconds >= 1000);
+        Assert.True(CrawlConnectionManager.LastConnectionTimeForCrawl > System.DateTime.UtcNow.AddSeconds(-1));
+    }
+
+    [Fact]
     public void AFileFoundOnceIsNotFetchedAgainButAMissingOneIsReportedOnEachPage()
     {
         using var site = new TestSite();
