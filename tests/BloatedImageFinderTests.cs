@@ -140,6 +140,7 @@ public class BloatedImageFinderTests
     public void StringHelpersTrimTheDomainAndTakeTheTail()
     {
         Assert.Equal("example", "www.example.co.uk".RemoveTLDandAnySubdomains());
+        Assert.Equal("comet", "www.comet.com".RemoveTLDandAnySubdomains());
         Assert.Equal("jpeg", "image.jpeg".GetLast(4));
     }
 
@@ -150,5 +151,6 @@ public class BloatedImageFinderTests
         Assert.Equal("http://site.test/a/b.html", crawler.makeSureLinkIsCrawlable("http://site.test/a/index.html", "b.html", "site.test", "http"));
         Assert.Equal("http://site.test/c.html", crawler.makeSureLinkIsCrawlable("http://site.test/a/index.html", "/c.html", "site.test", "http"));
         Assert.Equal("https://other.test/d", crawler.makeSureLinkIsCrawlable("http://site.test/a/index.html", "https://other.test/d", "site.test", "http"));
+        Assert.Equal("http://site.test/b.html", crawler.makeSureLinkIsCrawlable("http://site.test", "b.html", "site.test", "http"));
     }
 }

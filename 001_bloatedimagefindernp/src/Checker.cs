@@ -18,6 +18,7 @@ using HtmlAgilityPack;
 using System.Web;
 using System.Windows;
 using System.Net.Security;
+using System.Threading;
 using ImageMagick;
 using MahApps.Metro.Controls.Dialogs;
 
@@ -60,7 +61,7 @@ namespace bloated_image_finder_np
                 URLCheckResultObject.ImageProblems.Add(possibleImageProblem);
                 // The counter is static and accumulates over every page checked, e.g. three
                 // problems on this page raise it by three.
-                DataHolder.ImageProblemsFound += 1;
+                Interlocked.Increment(ref DataHolder.ImageProblemsFound);
             }            
 
             // Only absolute links on the crawled host are handed on, so the crawl stays on the site.
@@ -128,7 +129,8 @@ namespace bloated_image_finder_np
         {
             if (link.StartsWith(@"/"))
             {
-                link = scheme + "://" + domain + link;
+                // A link starting with two slashes names its own host and takes only the scheme.
+                link = link.StartsWith(@"//") ? scheme + ":" + link : scheme + "://" + domain + link;
                 return link;
             }
             else if (link.StartsWith(@"#"))
@@ -142,8 +144,11 @@ namespace bloated_image_finder_np
             else
             {
                 // currentURL must contain a slash; without one lastindex is -1 and Substring
-                // throws ArgumentOutOfRangeException.
+                // throws ArgumentOutOfRangeException. When the last slash is the scheme's, as in
+                // "http://site.com", the link goes after the whole address.
                 int lastindex = currentURL.LastIndexOf("/");
+                if (lastindex == currentURL.IndexOf("://") + 2)
+                    lastindex = currentURL.Length;
                 string newLink = currentURL.Substring(0, lastindex) + "/" + link;
                 return newLink;
             }
@@ -223,7 +228,8 @@ namespace bloated_image_finder_np
                     };
 
                     // DownloadString is synchronous and blocks the calling thread until the body
-                    // arrives or an exception is thrown.
+                    // arrives or an exception is thrown; the handler above is raised only for
+                    // asynchronous downloads, so the WebException branch below reads the status.
                     result.html = client.DownloadString(websiteURL);
                 }
 
@@ -247,9 +253,12 @@ namespace bloated_image_finder_np
             catch (WebException ex)
             {
                 // WebClient raises WebException for DNS or connection failures, timeouts and
-                // non-success HTTP status codes alike; the message text is the only detail kept.
+                // non-success HTTP status codes alike; a status code is kept when there is one.
                 result.error = true;
                 result.details = ex.Message.ToString();
+                HttpWebResponse response = ex.Response as HttpWebResponse;
+                if (response != null)
+                    result.httpCode = ((int)response.StatusCode).ToString();
                 return result;
             }
             catch (OperationCanceledException e)

@@ -155,8 +155,8 @@ namespace bloated_image_finder_np
                 {
                     listOfTasks.Add(Task.Factory.StartNew(() =>
                     {
-                        // An empty queue is polled six times in all, half a second apart, since
-                        // other workers may still add the links of pages they are fetching.
+                        // An empty queue is polled up to six times in a row, half a second apart,
+                        // since other workers may still add the links of pages they are fetching.
                         int retriesSoFar = 0;
                         while (!ct.IsCancellationRequested)
                         {
@@ -167,6 +167,7 @@ namespace bloated_image_finder_np
                                 {
                                     UrlToCheck = UrlsToCrawl[0];
                                     UrlsToCrawl.RemoveAt(0);
+                                    retriesSoFar = 0;
                                 }
                             }
                             if (UrlToCheck == null)
@@ -191,6 +192,8 @@ namespace bloated_image_finder_np
                                 foreach (LinkObject link in result.NewListOFURLSToCheck)
                                 {
                                     string URLToCheck = link.destinationURL.TrimEnd('/');
+                                    // Test and add under one lock, so two workers cannot both queue a link.
+                                    lock (URlsWeKnownAbout)
                                     if (!URlsWeKnownAbout.Contains(URLToCheck))
                                     {
                                         URlsWeKnownAbout.Add(URLToCheck);

@@ -23,6 +23,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using ImageMagick;
 using System.IO;
+using System.Threading;
 using System.Drawing.Imaging;
 using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 using Image = System.Drawing.Image;
@@ -113,7 +114,7 @@ namespace bloated_image_finder_np
                             if (!string.IsNullOrEmpty(src))
                             {
                                 bool isRelativeUrl = src.StartsWith("/");
-                                HttpClient httpClient = new HttpClient();
+                                using HttpClient httpClient = new HttpClient();
                                 Stream imageStream;
 
                                 if (isRelativeUrl)
@@ -122,9 +123,11 @@ namespace bloated_image_finder_np
                                     string Host = myUri.Host;
                                     string scheme = myUri.Scheme;
 
-                                    src = scheme + "://" + Host + src;
+                                    // A source starting with two slashes names its own host and
+                                    // takes only the page's scheme.
+                                    src = src.StartsWith("//") ? scheme + ":" + src : scheme + "://" + Host + src;
 
-                                    DataHolder.ImagesFound += 1;
+                                    Interlocked.Increment(ref DataHolder.ImagesFound);
                                 }
 
 
@@ -143,9 +146,11 @@ namespace bloated_image_finder_np
                                     string Host = myUri.Host;
                                     string scheme = myUri.Scheme;
 
+                                    // Resolved against the page's own address, so "img/a.png" on
+                                    // "http://site/dir/page.html" becomes "http://site/dir/img/a.png".
                                     imageResult.URLForImage = src;
-                                    imageResult.URLForImageAbsolute = scheme + "://" + Host + src;
-                                    src = scheme + "://" + Host + src;
+                                    imageResult.URLForImageAbsolute = new Uri(myUri, src).AbsoluteUri;
+                                    src = imageResult.URLForImageAbsolute;
                                 }
 
                                 try
@@ -160,9 +165,11 @@ namespace bloated_image_finder_np
                                     {
                                         imageStream = alreadyDownloadedImage.Value;
                                         // A stream read during an earlier check is left at its
-                                        // end, so it is rewound before being measured again.
+                                        // end, so it is rewound before being measured again; its
+                                        // length gives the size, as no request is made.
                                         imageStream.Position = 0;
-                                        DataHolder.ImagesFound += 1;
+                                        imageResult.ContentLength = imageStream.Length;
+                                        Interlocked.Increment(ref DataHolder.ImagesFound);
                                     }
                                     else
                                     {
@@ -199,8 +206,10 @@ namespace bloated_image_finder_np
                                 }
                                 catch (Exception e)
                                 {
+                                    // Only this image is skipped; the page's other images are
+                                    // still checked.
                                     String message = e.Message;
-                                    break;
+                                    continue;
                                 }
 
                                 if (contentIsAnImage(imageStream))  //its an image content type, but it may not read as an image with ImageMagick
@@ -278,8 +287,8 @@ namespace bloated_image_finder_np
                                         {
                                             try
                                             {
-                                                FileStream sourceStream = generateStreamFromStreamReader(imageResult.Stream);
-                                                Image jpegImage = Image.FromStream(sourceStream);
+                                                using FileStream sourceStream = generateStreamFromStreamReader(imageResult.Stream);
+                                                using Image jpegImage = Image.FromStream(sourceStream);
 
                                                 imageResult.width = jpegImage.Width;
                                                 imageResult.height = jpegImage.Height;
@@ -324,7 +333,8 @@ namespace bloated_image_finder_np
                                             continue;
                                         }
 
-                                      using (var sr = new StreamReader(imageResult.Stream))
+                                      // The stream stays open, since the cache hands it to later pages.
+                                      using (var sr = new StreamReader(imageResult.Stream, leaveOpen: true))
                                       {
                                         
                                             if (sr.EndOfStream)
@@ -337,12 +347,14 @@ namespace bloated_image_finder_np
                                             // "as" yields null when the base stream is not a
                                             // MemoryStream; the exception that follows is
                                             // swallowed by the catch below, leaving dimensions
-                                            // unset.
+                                            // unset. EndOfStream has read ahead, so the copy
+                                            // starts from the beginning and is rewound.
                                             MemoryStream bStream = sr.BaseStream as MemoryStream;
                                             var memoryStream = new MemoryStream();
+                                            bStream.Position = 0;
                                             bStream.CopyTo(memoryStream);
-                                            bStream.CopyTo(memoryStream);
-                                            DataHolder.ImagesFound += 1;
+                                            memoryStream.Position = 0;
+                                            Interlocked.Increment(ref DataHolder.ImagesFound);
                                             Bitmap bitmapImage = new Bitmap(memoryStream);
                                             imageResult.width = bitmapImage.Width;
                                             imageResult.height = bitmapImage.Height;
@@ -470,7 +482,7 @@ namespace bloated_image_finder_np
 
                 binaryReader.ReadBytes(3);
                 var start = binaryReader.ReadBytes(3);
-                if (start[0] != 157 && start[1] != 1 && start[2] != 42)
+                if (start[0] != 157 || start[1] != 1 || start[2] != 42)
                     return new Size(0, 0);
 
 

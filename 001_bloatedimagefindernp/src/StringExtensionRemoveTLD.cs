@@ -7,25 +7,25 @@ namespace bloated_image_finder_np
     public static class StringExtensionRemoveTLD
     {
         /// <summary>
-        /// The order of tests decides the result: ".co.uk" is tried before ".com", and ".com"
-        /// before ".org.uk". A null source throws when Contains is called.
+        /// Only the ending is removed, so "www.comet.com" gives "comet". A null source throws when
+        /// EndsWith is called.
         /// </summary>
         public static string RemoveTLDandAnySubdomains(this string source)
         {
-            if (source.Contains(".ac.uk"))
-                source = source.Replace(".ac.uk", "");
-            else if (source.Contains(".co.uk"))
-                source = source.Replace(".co.uk", "");
-            else if (source.Contains(".com"))
-                source = source.Replace(".com", "");
-            else if (source.Contains(".org.uk"))
-                source = source.Replace(".org.uk", "");
-            else if (source.Contains(".org"))
-                source = source.Replace(".org", "");
-            else if (source.Contains(".net"))
-                source = source.Replace(".net", "");
-            else if (source.Contains(".ca"))
-                source = source.Replace(".ca", "");
+            if (source.EndsWith(".ac.uk"))
+                source = source.Remove(source.Length - 6);
+            else if (source.EndsWith(".co.uk"))
+                source = source.Remove(source.Length - 6);
+            else if (source.EndsWith(".com"))
+                source = source.Remove(source.Length - 4);
+            else if (source.EndsWith(".org.uk"))
+                source = source.Remove(source.Length - 7);
+            else if (source.EndsWith(".org"))
+                source = source.Remove(source.Length - 4);
+            else if (source.EndsWith(".net"))
+                source = source.Remove(source.Length - 4);
+            else if (source.EndsWith(".ca"))
+                source = source.Remove(source.Length - 3);
 
             if (source.Contains("www."))
                 source = source.Replace("www.", "");
