@@ -18,7 +18,7 @@ public class WebsiteErrorFinderTests
         Settings.Default.CheckForCommonErrorsOnPage = true;
         Settings.Default.CheckForBrokenPages = true;
         Settings.Default.OnlyShowEachErrorOnceEvenIfItsOnMultiplePages = true;
-        Settings.Default.CommonErrorMessages = "an error has occurred" + System.Environment.NewLine + "mysql connection";
+        Settings.Default.CommonErrorMessages = "An Error has occurred" + System.Environment.NewLine + "mysql connection";
         Settings.Default.RequestDelayCount = 0;
     }
 
@@ -36,14 +36,17 @@ public class WebsiteErrorFinderTests
 
         var result = Check(site, "/docs/index.html");
 
-        Assert.Equal(new[] { "Image download error", "CSS download error", "JavaScript download error", "Common error message (an error has occurred)" },
+        Assert.Equal(new[] { "Image download error", "CSS download error", "JavaScript download error", "Common error message (An Error has occurred)" },
             result.Errors.Select(e => e.Issue));
         Assert.Equal(new[] { 1, 2, 3, 4 }, result.Errors.Select(e => e.ErrorId));
         Assert.Equal(site.Root + "/docs/gone.css", result.Errors[1].URLForResource);
         Assert.Equal(new[] { site.Root + "/docs/page2.html" }, result.NewListOFURLSToCheck.Select(l => l.destinationURL));
-        var cached = Assert.Single(DataHolder.DownloadCache);
-        Assert.Equal(site.Root + "/docs/logo.png", cached.Key);
-        Assert.Equal(4, cached.Value.Length);
+        Assert.Equal(new[] { "/docs/gone.png", "/docs/logo.png", "/docs/gone.css", "/docs/gone.js" }.Select(p => site.Root + p),
+            DataHolder.DownloadCache.Select(c => c.Key));
+        Assert.Equal(4, DataHolder.DownloadCache[1].Value.Length);
+
+        site.Add("/", "<a href='docs/index.html'>docs</a>");
+        Assert.Equal(new[] { site.Root + "/docs/index.html" }, Check(site, "").NewListOFURLSToCheck.Select(l => l.destinationURL));
     }
 
     [Theory]
@@ -83,10 +86,13 @@ public class WebsiteErrorFinderTests
         Assert.True(CrawlConnectionManager.LastConnectionTimeForCrawl > System.DateTime.UtcNow.AddSeconds(-1));
     }
 
-    [Fact]
-    public void AFileFoundOnceIsNotFetchedAgainButAMissingOneIsReportedOnEachPage()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AFileFoundOnceIsNotFetchedAgainAndAMissingOneIsReportedOnceOnlyWhenSoSet(bool onlyShowEachErrorOnce)
     {
         using var site = new TestSite();
+        Settings.Default.OnlyShowEachErrorOnceEvenIfItsOnMultiplePages = onlyShowEachErrorOnce;
         site.Add("/ok.css", "body{}");
         string html = "<link rel='stylesheet' href='ok.css'><script src='gone.js'></script>";
 
@@ -94,9 +100,17 @@ public class WebsiteErrorFinderTests
         var second = new PageErrorChecker().PerformErrorCheckOnHTML(html, site.Root + "/b.html");
 
         Assert.Equal(1, site.Hits["/ok.css"]);
-        Assert.Equal(2, site.Hits["/gone.js"]);
         Assert.Equal(site.Root + "/a.html", Assert.Single(first).URLAddress);
-        Assert.Equal(2, Assert.Single(second).ErrorId);
+        if (onlyShowEachErrorOnce)
+        {
+            Assert.Equal(1, site.Hits["/gone.js"]);
+            Assert.Empty(second);
+        }
+        else
+        {
+            Assert.Equal(2, site.Hits["/gone.js"]);
+            Assert.Equal(2, Assert.Single(second).ErrorId);
+        }
     }
 
     [Fact]

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using HtmlAgilityPack;
 using website_error_finder.Properties;
 
@@ -28,8 +29,7 @@ namespace website_error_finder
                 URLCheckResultObject.didErrorOccur = true;
                 if (Settings.Default.CheckForBrokenPages)
                 {
-                    DataHolder.ErrorsFound++;
-                    URLCheckResultObject.Errors.Add(new PageProblem { ErrorId = DataHolder.ErrorsFound, Issue = "Page download error", URLAddress = URL.URLAddress, URLForResource = URL.URLAddress });
+                    URLCheckResultObject.Errors.Add(new PageProblem { ErrorId = Interlocked.Increment(ref DataHolder.ErrorsFound), Issue = "Page download error", URLAddress = URL.URLAddress, URLForResource = URL.URLAddress });
                 }
                 return URLCheckResultObject;
             }
@@ -79,7 +79,8 @@ namespace website_error_finder
         {
             if (link.StartsWith(@"/"))
             {
-                return scheme + "://" + domain + link;
+                // A link starting with two slashes names its own host and takes only the scheme.
+                return link.StartsWith(@"//") ? scheme + ":" + link : scheme + "://" + domain + link;
             }
             else if (link.StartsWith(@"#"))
             {
@@ -91,7 +92,11 @@ namespace website_error_finder
             }
             else
             {
+                // When the last slash is the scheme's, as in "http://site.com", the link goes after
+                // the whole address.
                 int lastindex = currentURL.LastIndexOf("/");
+                if (lastindex == currentURL.IndexOf("://") + 2)
+                    lastindex = currentURL.Length;
                 return currentURL.Substring(0, lastindex) + "/" + link;
             }
         }

@@ -247,8 +247,8 @@ namespace website_error_finder
                 {
                     Task currentTask = Task.Factory.StartNew(() =>
                     {
-                        // The retry count is never reset after a successful take, so each worker
-                        // tolerates six empty polls in total over the whole run, not six in a row.
+                        // The retry count is reset after each successful take, so each worker
+                        // tolerates six empty polls in a row.
                         int retriesSoFar = 0;
                         while (true)
                         {
@@ -272,6 +272,7 @@ namespace website_error_finder
                                 {
                                     UrlToCheck = UrlsToCrawl.First();
                                     UrlsToCrawl.RemoveAt(0);
+                                    retriesSoFar = 0;
                                 }
                                 catch
                                 {
@@ -293,10 +294,9 @@ namespace website_error_finder
                             Logger.AddToActivityLog("Checking " + UrlToCheck.URLAddress + "....");
                             Checker c = new Checker();
                             URLCheckResultObject result = c.PerformCheckOnURL(UrlToCheck, this);
-                            // The counter is incremented from several workers without
-                            // synchronisation; its value also becomes the result's URLID.
-                            PagesCrawledCounter++;
-                            result.URLID = PagesCrawledCounter;
+                            // The counter is incremented atomically from several workers; its new
+                            // value also becomes the result's URLID.
+                            result.URLID = Interlocked.Increment(ref PagesCrawledCounter);
 
                             if (result.NewListOFURLSToCheck != null)
                             {
@@ -313,9 +313,10 @@ namespace website_error_finder
                                     }
 
 
-                                    // Contains and Add are two separate steps on the bag, so two
-                                    // workers finding the same link at once can both pass the test
-                                    // and queue it twice.
+                                    // Contains and Add are two separate steps on the bag, so they
+                                    // are taken under one lock; otherwise two workers finding the
+                                    // same link at once could both pass the test and queue it twice.
+                                    lock (URlsWeKnownAbout)
                                     if (URlsWeKnownAbout.Contains(URLLIntoCheck) == false)
                                     {
 
@@ -474,12 +475,12 @@ namespace website_error_finder
                 return;
             }
 
-            // Only the header is quoted; values are written raw, so a comma in a URL or issue text
-            // shifts the columns.
+            // Text values are quoted, with their own quotes doubled, so a comma in a URL or issue
+            // text stays in its column.
             String textToExport = "\"ID\",\"Page URL\",\"Resource URL\",\"Issue\"\r\n";
             foreach (PageProblem p in ResultsGrid.Items)
             {
-                textToExport = textToExport + p.ErrorId.ToString() + "," + p.URLAddress + "," + p.URLForResource + "," + p.Issue + "\r\n";
+                textToExport = textToExport + p.ErrorId.ToString() + ",\"" + p.URLAddress.Replace("\"", "\"\"") + "\",\"" + p.URLForResource.Replace("\"", "\"\"") + "\",\"" + p.Issue.Replace("\"", "\"\"") + "\"\r\n";
 
             }
 

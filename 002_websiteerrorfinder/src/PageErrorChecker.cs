@@ -2,6 +2,7 @@ using HtmlAgilityPack;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using static website_error_finder.Properties.Settings;
 
 namespace website_error_finder {
@@ -33,11 +34,11 @@ namespace website_error_finder {
                                 // short to be a resource path.
                                 if (node.Attributes["src"].Value == null || node.Attributes["src"].Value.Length <= 2) continue;
                                 if (node.Attributes["src"].Value.StartsWith("//"))
-                                    node.Attributes["src"].Value = node.Attributes["src"].Value.Replace("//", "https://");
+                                    node.Attributes["src"].Value = "https:" + node.Attributes["src"].Value;
 
                                 // Counted before resolution, so a resource skipped later when the
                                 // page URL fails to parse still counts as loaded.
-                                DataHolder.FilesLoaded++;
+                                Interlocked.Increment(ref DataHolder.FilesLoaded);
 
                                 // Only an absolute URL parses here; a relative one throws and is
                                 // resolved against the page's host and scheme below.
@@ -75,24 +76,23 @@ namespace website_error_finder {
                                         break;
                                     }
                                 }
-                                // Only successful downloads enter the cache, so a failing resource
-                                // is fetched again on each page and can be reported on each of
-                                // them.
+                                // A failing resource enters the cache only when each error is shown
+                                // once; otherwise it is fetched again on each page and reported on
+                                // each of them.
                                 if (isFoundInCacheAlready) continue;
 
                                 if (!isFoundInCache) {
                                     output = checker.downloadFullURL(src, true);
-                                    if (!output.error)
+                                    if (!output.error || Default.OnlyShowEachErrorOnceEvenIfItsOnMultiplePages)
                                         DataHolder.DownloadCache.Add(new KeyValuePair<string, System.IO.Stream>(src, output.htmlStream));
                                 }
 
                                 // Only a fresh download can set error; a cache hit keeps the
                                 // default result.
                                 if (output.error) {
-                                    DataHolder.ErrorsFound++;
                                     // ErrorId takes the shared running counter, so ids are unique
                                     // across pages rather than restarting at one per page.
-                                    errors.Add(new PageProblem { ErrorId = DataHolder.ErrorsFound, Issue = "Image download error", URLAddress = URL, URLForResource = src });
+                                    errors.Add(new PageProblem { ErrorId = Interlocked.Increment(ref DataHolder.ErrorsFound), Issue = "Image download error", URLAddress = URL, URLForResource = src });
                                 }
 
 
@@ -121,9 +121,9 @@ namespace website_error_finder {
                                 // catch turns into a skip.
                                 if (node.Attributes["href"].Value == null || node.Attributes["href"].Value.Length <= 2) continue;
                                 if (node.Attributes["href"].Value.StartsWith("//"))
-                                    node.Attributes["href"].Value = node.Attributes["href"].Value.Replace("//", "https://");
+                                    node.Attributes["href"].Value = "https:" + node.Attributes["href"].Value;
 
-                                DataHolder.FilesLoaded++;
+                                Interlocked.Increment(ref DataHolder.FilesLoaded);
 
                                 try {
                                     var url = new Uri(node.Attributes["href"].Value);
@@ -155,13 +155,12 @@ namespace website_error_finder {
 
                                 if (!isFoundInCache) {
                                     output = checker.downloadFullURL(src, true);
-                                    if (!output.error)
+                                    if (!output.error || Default.OnlyShowEachErrorOnceEvenIfItsOnMultiplePages)
                                         DataHolder.DownloadCache.Add(new KeyValuePair<string, System.IO.Stream>(src, output.htmlStream));
                                 }
 
                                 if (output.error) {
-                                    DataHolder.ErrorsFound++;
-                                    errors.Add(new PageProblem { ErrorId = DataHolder.ErrorsFound, Issue = "CSS download error", URLAddress = URL, URLForResource = src });
+                                    errors.Add(new PageProblem { ErrorId = Interlocked.Increment(ref DataHolder.ErrorsFound), Issue = "CSS download error", URLAddress = URL, URLForResource = src });
                                 }
 
                                 Logger.AddToActivityLog("Checking CSS file at " + src + "....");
@@ -186,9 +185,9 @@ namespace website_error_finder {
                             try {
                                 if (node.Attributes["src"].Value == null || node.Attributes["src"].Value.Length <= 2) continue;
                                 if (node.Attributes["src"].Value.StartsWith("//"))
-                                    node.Attributes["src"].Value = node.Attributes["src"].Value.Replace("//", "https://");
+                                    node.Attributes["src"].Value = "https:" + node.Attributes["src"].Value;
 
-                                DataHolder.FilesLoaded++;
+                                Interlocked.Increment(ref DataHolder.FilesLoaded);
 
                                 try {
                                     var url = new Uri(node.Attributes["src"].Value);
@@ -222,14 +221,13 @@ namespace website_error_finder {
 
                                 if (!isFoundInCache) {
                                     output = checker.downloadFullURL(src, true);
-                                    if (!output.error)
+                                    if (!output.error || Default.OnlyShowEachErrorOnceEvenIfItsOnMultiplePages)
                                         DataHolder.DownloadCache.Add(new KeyValuePair<string, System.IO.Stream>(src, output.htmlStream));
                                 }
                                 
 
                                 if (output.error) {
-                                    DataHolder.ErrorsFound++;
-                                    errors.Add(new PageProblem { ErrorId = DataHolder.ErrorsFound, Issue = "JavaScript download error", URLAddress = URL, URLForResource = src });
+                                    errors.Add(new PageProblem { ErrorId = Interlocked.Increment(ref DataHolder.ErrorsFound), Issue = "JavaScript download error", URLAddress = URL, URLForResource = src });
                                 }
 
                                 Logger.AddToActivityLog("Checking JavaScript file at " + src + "....");
@@ -244,16 +242,14 @@ namespace website_error_finder {
 
 
             if (Default.CheckForCommonErrorsOnPage) {
-                // Matching is case-insensitive only if the configured messages are themselves
-                // lower case, since they are not lowered.
+                // Matching is case-insensitive: the page and each configured message are lowered.
                 var loweredHtml = htmlToCheck.ToLower();
                 // Messages are one per line in the setting; blank lines are dropped so an empty
                 // entry never matches every page.
                 foreach (string errorToCheck in Default.CommonErrorMessages.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)) {
-                    if (loweredHtml.Contains(errorToCheck)) {
-                        DataHolder.ErrorsFound++;
+                    if (loweredHtml.Contains(errorToCheck.ToLower())) {
                         // Reported once per message per page, however many times the text occurs.
-                        errors.Add(new PageProblem { ErrorId = DataHolder.ErrorsFound, Issue = "Common error message (" + errorToCheck + ")", URLAddress = URL, URLForResource = "" });
+                        errors.Add(new PageProblem { ErrorId = Interlocked.Increment(ref DataHolder.ErrorsFound), Issue = "Common error message (" + errorToCheck + ")", URLAddress = URL, URLForResource = "" });
                     }
                 }
             }
