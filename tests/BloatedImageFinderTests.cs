@@ -72,7 +72,7 @@ public class BloatedImageFinderTests
             stream.Position = 5;
             Assert.Equal(format == MagickFormat.Png, checker.IsPng(stream));
             Assert.Equal(format == MagickFormat.Bmp, checker.IsBmp(stream));
-            Assert.Equal(format == MagickFormat.Jpeg, checker.IsJepg(stream));
+            Assert.Equal(format == MagickFormat.Jpeg, checker.IsJpeg(stream));
             Assert.Equal(format == MagickFormat.WebP, checker.IsWebP(stream));
             Assert.True(checker.contentIsAnImage(stream));
             Assert.True(checker.CanWeReadImage(stream));
@@ -82,7 +82,7 @@ public class BloatedImageFinderTests
         var empty = new MemoryStream();
         Assert.False(checker.CanWeReadImage(empty));
         Assert.False(checker.contentIsAnImage(empty));
-        Assert.False(checker.IsPng(empty) || checker.IsBmp(empty) || checker.IsJepg(empty) || checker.IsWebP(empty));
+        Assert.False(checker.IsPng(empty) || checker.IsBmp(empty) || checker.IsJpeg(empty) || checker.IsWebP(empty));
         Assert.False(checker.contentIsAnImage(new MemoryStream(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 })));
     }
 

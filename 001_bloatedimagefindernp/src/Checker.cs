@@ -96,13 +96,13 @@ namespace bloated_image_finder_np
             htmlDocument.LoadHtml(html);
 
             //now, first we add ALL <a href> 
-            HtmlNodeCollection measurementNodes = htmlDocument.DocumentNode.SelectNodes("//a[@href]");
+            HtmlNodeCollection anchorNodes = htmlDocument.DocumentNode.SelectNodes("//a[@href]");
 
             // SelectNodes returns null rather than an empty collection when nothing matches, so
             // this check guards the loop.
-            if (measurementNodes != null)
+            if (anchorNodes != null)
             {
-                foreach (HtmlNode htmlNode in measurementNodes)
+                foreach (HtmlNode htmlNode in anchorNodes)
                 {
                     HtmlAttribute href = htmlNode.Attributes["href"];
 

@@ -35,9 +35,9 @@ namespace bloated_image_finder_np
     {
         /// <summary>
         /// A CancellationToken is a struct tied to the source it came from, so cancelling
-        /// tokenSource2 reaches ct only if ct was taken from tokenSource2.Token.
+        /// tokenSource reaches ct only if ct was taken from tokenSource.Token.
         /// </summary>
-        public CancellationTokenSource tokenSource2;
+        public CancellationTokenSource tokenSource;
         public CancellationToken ct;
         public bool EndOfCheck;  //End of whole check
         public bool EndOfSecondaryCheck; //End of check on files caches by crawler
@@ -50,8 +50,8 @@ namespace bloated_image_finder_np
             Logger.ActivityLogList = new BlockingCollection<LoggerEntry>();
             DataHolder.ImageDownloadCache = new List<KeyValuePair<string, Stream>>();
             GUIManager.LockGUI = new object();
-            tokenSource2 = new CancellationTokenSource();
-            ct = tokenSource2.Token;
+            tokenSource = new CancellationTokenSource();
+            ct = tokenSource.Token;
             EndOfCheck = true; // no check is running yet
             LoadRemembers();
             LoadedMainWindow = true;
@@ -92,7 +92,7 @@ namespace bloated_image_finder_np
             if (!EndOfCheck)
             {
                 Logger.AddToActivityLog("Tasks stopped by user");
-                tokenSource2.Cancel();
+                tokenSource.Cancel();
                 return;
             }
 
@@ -135,8 +135,8 @@ namespace bloated_image_finder_np
             PagesCrawledCounter = 0;
             DataHolder.ImagesFound = 0;
             DataHolder.ImageProblemsFound = 0;
-            tokenSource2 = new CancellationTokenSource();
-            ct = tokenSource2.Token;
+            tokenSource = new CancellationTokenSource();
+            ct = tokenSource.Token;
             GUIManager.DisableUnusedGUIForRun();
             ButtonCheckWebsite.IsEnabled = true;
             ButtonCheckWebsite.Content = "Stop checking";
@@ -144,7 +144,7 @@ namespace bloated_image_finder_np
 
             string websiteAddress = URLForMainSearch.Text;
             bool onlyShowEachImageOnce = Settings.Default.OnlyShowEachImageOnceEvenIfItsOnMultiplePages;
-            ConcurrentBag<string> URlsWeKnownAbout = new ConcurrentBag<string>() { websiteAddress.TrimEnd('/'), websiteAddress.TrimEnd('/') + "/" };
+            ConcurrentBag<string> URLsWeKnowAbout = new ConcurrentBag<string>() { websiteAddress.TrimEnd('/'), websiteAddress.TrimEnd('/') + "/" };
             List<URLsToCheckObject> UrlsToCrawl = new List<URLsToCheckObject>() { new URLsToCheckObject { URLAddress = websiteAddress, Host = host } };
             DateTime WhenStarted = DateTime.UtcNow;
 
@@ -191,14 +191,14 @@ namespace bloated_image_finder_np
                             {
                                 foreach (LinkObject link in result.NewListOFURLSToCheck)
                                 {
-                                    string URLToCheck = link.destinationURL.TrimEnd('/');
+                                    string linkURL = link.destinationURL.TrimEnd('/');
                                     // Test and add under one lock, so two workers cannot both queue a link.
-                                    lock (URlsWeKnownAbout)
-                                    if (!URlsWeKnownAbout.Contains(URLToCheck))
+                                    lock (URLsWeKnowAbout)
+                                    if (!URLsWeKnowAbout.Contains(linkURL))
                                     {
-                                        URlsWeKnownAbout.Add(URLToCheck);
+                                        URLsWeKnowAbout.Add(linkURL);
                                         lock (UrlsToCrawl)
-                                            UrlsToCrawl.Add(new URLsToCheckObject { URLAddress = URLToCheck, Host = host });
+                                            UrlsToCrawl.Add(new URLsToCheckObject { URLAddress = linkURL, Host = host });
                                     }
                                 }
                             }

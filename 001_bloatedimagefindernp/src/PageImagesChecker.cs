@@ -62,7 +62,7 @@ namespace bloated_image_finder_np
             HtmlDocument htmlImageDocument = new HtmlDocument();
             htmlImageDocument.LoadHtml(html);
 
-            String url;
+            String imageTag;
 
             //for some sites the images are not stored in the <img> but on <picture> so we new get JUST <img att in the site as they will all be referenced by a <picture> tag
             string tagname = "img";
@@ -81,15 +81,15 @@ namespace bloated_image_finder_np
 
                     // The element's own markup is re-parsed into a separate document so that
                     // SelectSingleNode("//img") below finds exactly this element.
-                    url = image.OuterHtml;
+                    imageTag = image.OuterHtml;
 
                     // A case-insensitive substring test over the whole tag, so any "svg" in src,
                     // alt, class or other attribute text skips the image, e.g. src="/logo.svg" or
                     // alt="svg icon".
-                    if (!url.ToLower().Contains("svg"))
+                    if (!imageTag.ToLower().Contains("svg"))
                     {
                         HtmlDocument HtmlFromImage = new HtmlDocument();
-                        HtmlFromImage.LoadHtml(url);
+                        HtmlFromImage.LoadHtml(imageTag);
                         try
                         {
                             string src = "";
@@ -220,11 +220,11 @@ namespace bloated_image_finder_np
                                         // and compression without decoding the pixels; if it
                                         // throws, those fields stay unset but the image still goes
                                         // through the rule pass.
-                                        var xx = new MagickImageInfo(imageResult.Stream);
-                                        imageResult.width = xx.Width;
-                                        imageResult.height = xx.Height;
+                                        var imageInfo = new MagickImageInfo(imageResult.Stream);
+                                        imageResult.width = imageInfo.Width;
+                                        imageResult.height = imageInfo.Height;
                                         // Stored as the name of the compression enum value.
-                                        imageResult.Compression = xx.Compression.ToString();
+                                        imageResult.Compression = imageInfo.Compression.ToString();
                                     }
                                     catch (Exception ex) //some images throw a read error i think like .WEBP
                                     {
@@ -283,11 +283,11 @@ namespace bloated_image_finder_np
 
                                             }
                                         }
-                                        else if (IsJepg(imageResult.Stream))
+                                        else if (IsJpeg(imageResult.Stream))
                                         {
                                             try
                                             {
-                                                using FileStream sourceStream = generateStreamFromStreamReader(imageResult.Stream);
+                                                using FileStream sourceStream = copyToTemporaryFile(imageResult.Stream);
                                                 using Image jpegImage = Image.FromStream(sourceStream);
 
                                                 imageResult.width = jpegImage.Width;

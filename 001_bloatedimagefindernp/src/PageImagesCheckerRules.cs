@@ -80,7 +80,7 @@ namespace bloated_image_finder_np
             return HasSignature(stream, 0, Encoding.ASCII.GetBytes("BM"));
         }
 
-        public bool IsJepg(Stream stream)
+        public bool IsJpeg(Stream stream)
         {
             return HasSignature(stream, 0, 0xFF, 0xD8, 0xFF);
         }
@@ -93,7 +93,7 @@ namespace bloated_image_finder_np
         /// <summary>
         /// Copies the stream to a temporary file, deleted when closed, and returns it at position 0.
         /// </summary>
-        public FileStream generateStreamFromStreamReader(Stream stream)
+        public FileStream copyToTemporaryFile(Stream stream)
         {
             FileStream fileStream = new FileStream(Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
             stream.CopyTo(fileStream);

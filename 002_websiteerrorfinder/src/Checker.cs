@@ -59,10 +59,10 @@ namespace website_error_finder
             HtmlDocument htmlDocument = new HtmlDocument();
             htmlDocument.LoadHtml(html);
 
-            HtmlNodeCollection measurementNodes = htmlDocument.DocumentNode.SelectNodes("//a[@href]");
-            if (measurementNodes != null)
+            HtmlNodeCollection anchorNodes = htmlDocument.DocumentNode.SelectNodes("//a[@href]");
+            if (anchorNodes != null)
             {
-                foreach (HtmlNode htmlNode in measurementNodes)
+                foreach (HtmlNode htmlNode in anchorNodes)
                 {
                     LinkObject linkObject = new LinkObject();
                     linkObject.sourceURL = currentURL;

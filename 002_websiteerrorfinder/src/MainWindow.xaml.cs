@@ -23,7 +23,7 @@ namespace website_error_finder
     {
 
         public CancellationToken ct;
-        public CancellationTokenSource tokenSource2 = new CancellationTokenSource();
+        public CancellationTokenSource tokenSource = new CancellationTokenSource();
         public bool EndOfCheck = false;
         public bool EndOfSecondaryCheck = false;
         public bool LoadedMainWindow = true;
@@ -118,7 +118,7 @@ namespace website_error_finder
             // Logging is switched off after this entry, so stop messages written by the workers
             // later may not appear.
             Logger.LoggerOn = false;
-            tokenSource2.Cancel();
+            tokenSource.Cancel();
             GUIManager.EnableGUIForRun();
         }
 
@@ -167,7 +167,7 @@ namespace website_error_finder
         private void Start_Click(object sender, RoutedEventArgs e)
         {
             // Holds every address already queued or crawled, so each page is checked once per run.
-            ConcurrentBag<string> URlsWeKnownAbout = new ConcurrentBag<string>();
+            ConcurrentBag<string> URLsWeKnowAbout = new ConcurrentBag<string>();
             EndOfCheck = false;
             ResultsGrid.Items.Clear();
             PagesCrawledCounter = 0;
@@ -179,8 +179,8 @@ namespace website_error_finder
             List<URLsToCheckObject> UrlsToCrawl = new List<URLsToCheckObject>();
             // A fresh token source each run: a cancelled one cannot be reset, and the workers
             // check this field.
-            tokenSource2 = new CancellationTokenSource();
-            ct = tokenSource2.Token;
+            tokenSource = new CancellationTokenSource();
+            ct = tokenSource.Token;
             string host = "";
             if (!WebsiteURLTextBox.Text.ToLower().StartsWith("http"))
             {
@@ -232,8 +232,8 @@ namespace website_error_finder
             string websiteAddress = WebsiteURLTextBox.Text;
             // Both the slashless and slashed forms of the start address are recorded so a link
             // back to the start page in either form is not crawled again.
-            URlsWeKnownAbout.Add(WebsiteURLTextBox.Text);
-            URlsWeKnownAbout.Add(WebsiteURLTextBox.Text + "/");
+            URLsWeKnowAbout.Add(WebsiteURLTextBox.Text);
+            URLsWeKnowAbout.Add(WebsiteURLTextBox.Text + "/");
             Task.Run(() =>
             {
 
@@ -252,7 +252,7 @@ namespace website_error_finder
                         int retriesSoFar = 0;
                         while (true)
                         {
-                            if (tokenSource2.IsCancellationRequested == true)
+                            if (tokenSource.IsCancellationRequested == true)
                             {
                                 Logger.AddToActivityLog("Tasks stopped by user.");
                                 GUIManager.EnableGUIForRun();
@@ -303,28 +303,28 @@ namespace website_error_finder
 
                                 foreach (LinkObject o in result.NewListOFURLSToCheck)
                                 {
-                                    string URLLIntoCheck = o.destinationURL;
+                                    string linkURL = o.destinationURL;
 
                                     // Trailing slashes are trimmed before the known-address test
                                     // so "a/b/" and "a/b" count as one page.
-                                    if (URLLIntoCheck.EndsWith("/"))
+                                    if (linkURL.EndsWith("/"))
                                     {
-                                        URLLIntoCheck = URLLIntoCheck.Substring(0, URLLIntoCheck.Length - 1);
+                                        linkURL = linkURL.Substring(0, linkURL.Length - 1);
                                     }
 
 
                                     // Contains and Add are two separate steps on the bag, so they
                                     // are taken under one lock; otherwise two workers finding the
                                     // same link at once could both pass the test and queue it twice.
-                                    lock (URlsWeKnownAbout)
-                                    if (URlsWeKnownAbout.Contains(URLLIntoCheck) == false)
+                                    lock (URLsWeKnowAbout)
+                                    if (URLsWeKnowAbout.Contains(linkURL) == false)
                                     {
 
-                                        URlsWeKnownAbout.Add(URLLIntoCheck);
+                                        URLsWeKnowAbout.Add(linkURL);
                                         lock (UrlsToCrawl)
                                         {
                                             UrlsToCrawl.Add(new URLsToCheckObject
-                                            { URLAddress = URLLIntoCheck, Host = host });
+                                            { URLAddress = linkURL, Host = host });
                                         }
                                     }
                                 }
@@ -378,7 +378,7 @@ namespace website_error_finder
                         }
                     }
 
-                    if (tokenSource2.IsCancellationRequested == true)
+                    if (tokenSource.IsCancellationRequested == true)
                     {
                         sectionend = true;
                     }
@@ -389,7 +389,7 @@ namespace website_error_finder
 
                     EndOfCheck = sectionend;
                 }
-                if (tokenSource2.IsCancellationRequested == true)
+                if (tokenSource.IsCancellationRequested == true)
                 {
                     Logger.AddToActivityLog("Task stopped by user.");
                 }
@@ -402,7 +402,7 @@ namespace website_error_finder
 
 
 
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
 
 
             // Timer task: every half second it refreshes the counters and run duration until the
@@ -413,7 +413,7 @@ namespace website_error_finder
                 while (true)
                 {
                     Thread.Sleep(500);
-                    if (tokenSource2.IsCancellationRequested == true)
+                    if (tokenSource.IsCancellationRequested == true)
                     {
                         Logger.AddToActivityLog("Tasks stopped by user.");
                         return;
@@ -451,7 +451,7 @@ namespace website_error_finder
                     }));
 
                 }
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
 
         }
 
@@ -462,7 +462,7 @@ namespace website_error_finder
         {
             Logger.AddToActivityLog("Tasks stopped by user");
             Logger.LoggerOn = false;
-            tokenSource2.Cancel();
+            tokenSource.Cancel();
             GUIManager.EnableGUIForRun();
 
         }
