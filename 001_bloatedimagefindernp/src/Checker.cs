@@ -52,9 +52,6 @@ namespace bloated_image_finder_np
             // resolved against.
             List <ImageProblem> possibleImageProblems = pageImageChecker.PerformImageCheckOnHTML(urlDownloadResult.html, URLCheckResultObject.URLAddress);
 
-            URLCheckResultObject.URLAddress = URL.URLAddress;
-            URLCheckResultObject.Host = URL.Host;
-
             foreach (ImageProblem possibleImageProblem in possibleImageProblems)
             {
                 possibleImageProblem.URLAddress = URL.URLAddress;
@@ -87,7 +84,7 @@ namespace bloated_image_finder_np
                 // is wrapped and turned into an empty result.
                 urlToCheck = new Uri(currentURL);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return listOfUrlLinks;
             }
@@ -202,8 +199,7 @@ namespace bloated_image_finder_np
                     System.Net.WebRequest.DefaultWebProxy = null;
                     // An empty cache means no credentials are offered if a server asks for
                     // authentication.
-                    CredentialCache credCache = new CredentialCache();
-                    client.Credentials = credCache;
+                    client.Credentials = new CredentialCache();
 
                     client.DownloadStringCompleted += (s, e) =>
                     {
@@ -240,14 +236,14 @@ namespace bloated_image_finder_np
                     // false on this path, so callers detect it through html being null.
                     foreach (Exception ex in eg.InnerExceptions)
                     {
-                        result.details = ex.Message.ToString();
+                        result.details = ex.Message;
                     }
                 }
             catch (ArgumentNullException e)
             {
                 // Raised when websiteURL is null.
                 result.error = true;
-                result.details = e.Message.ToString();
+                result.details = e.Message;
                 return result;
             }
             catch (WebException ex)
@@ -255,13 +251,13 @@ namespace bloated_image_finder_np
                 // WebClient raises WebException for DNS or connection failures, timeouts and
                 // non-success HTTP status codes alike; a status code is kept when there is one.
                 result.error = true;
-                result.details = ex.Message.ToString();
+                result.details = ex.Message;
                 HttpWebResponse response = ex.Response as HttpWebResponse;
                 if (response != null)
                     result.httpCode = ((int)response.StatusCode).ToString();
                 return result;
             }
-            catch (OperationCanceledException e)
+            catch (OperationCanceledException)
             {
                 // Cancellation and timeouts get a fixed message instead of the exception text.
                 result.error = true;
@@ -271,7 +267,7 @@ namespace bloated_image_finder_np
             catch (Exception ex)
             {
                 result.error = true;
-                result.details = ex.Message.ToString();
+                result.details = ex.Message;
                 return result;
             }
 

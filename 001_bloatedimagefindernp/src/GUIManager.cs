@@ -17,8 +17,7 @@ namespace bloated_image_finder_np
         /// </summary>
         public static void DisableUnusedGUIForRun()
         {
-            var app = (App)Application.Current;
-            var mainWindow = (MainWindow)app.MainWindow;
+            var mainWindow = (MainWindow)Application.Current.MainWindow;
             // Dispatcher.Invoke runs the change on the UI thread and blocks the caller until it
             // finishes, so this can be called from a worker thread.
             Application.Current.Dispatcher.Invoke(() =>
@@ -38,8 +37,7 @@ namespace bloated_image_finder_np
         /// </summary>
         public static void EnableGUIForRun()
         {
-            var app = (App)Application.Current;
-            var mainWindow = (MainWindow)app.MainWindow;
+            var mainWindow = (MainWindow)Application.Current.MainWindow;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 mainWindow.buttonCrawlSettings.IsEnabled = true;

@@ -33,9 +33,7 @@ namespace bloated_image_finder_np
         public static void AddToActivityLog(string MessageToAddToLog)
         {
             LoggerEntry logEntry = new LoggerEntry();
-            TimeSpan time = DateTime.Now.TimeOfDay;
-            string ts = time.ToString("hh\\:mm\\:ss\\.fff");
-            logEntry.EventTime = ts;
+            logEntry.EventTime = DateTime.Now.TimeOfDay.ToString("hh\\:mm\\:ss\\.fff");
             logEntry.EventMessage = MessageToAddToLog;
             Logger.ActivityLogList.Add(logEntry);
 

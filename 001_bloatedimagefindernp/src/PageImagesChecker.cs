@@ -54,23 +54,18 @@ namespace bloated_image_finder_np
         /// </summary>
         public List<ImageProblem> PerformImageCheckOnHTML(string htmlToCheck, string URL)
         {
-            string html = htmlToCheck;
-
             List<ImageProblem> ImageProblems = new List<ImageProblem>();
             List<ImageCheckResult> ImageCheckResultsForURL = new List<ImageCheckResult>();
 
             HtmlDocument htmlImageDocument = new HtmlDocument();
-            htmlImageDocument.LoadHtml(html);
+            htmlImageDocument.LoadHtml(htmlToCheck);
 
             String imageTag;
 
             //for some sites the images are not stored in the <img> but on <picture> so we new get JUST <img att in the site as they will all be referenced by a <picture> tag
-            string tagname = "img";
-            string attribute = "src";
-
-            // The format yields "//img[@src]", so only img elements carrying a src attribute are
-            // selected; SelectNodes returns null when none match.
-            HtmlNodeCollection imgNodes = htmlImageDocument.DocumentNode.SelectNodes(string.Format("//{0}[@{1}]", tagname, attribute));
+            // Only img elements carrying a src attribute are selected; SelectNodes returns null
+            // when none match.
+            HtmlNodeCollection imgNodes = htmlImageDocument.DocumentNode.SelectNodes("//img[@src]");
 
             if (imgNodes != null)
             {
@@ -143,8 +138,6 @@ namespace bloated_image_finder_np
                                 else // if its a relative URL, we will make it a full URL.
                                 {
                                     Uri myUri = new Uri(URL);
-                                    string Host = myUri.Host;
-                                    string scheme = myUri.Scheme;
 
                                     // Resolved against the page's own address, so "img/a.png" on
                                     // "http://site/dir/page.html" becomes "http://site/dir/img/a.png".
@@ -204,11 +197,10 @@ namespace bloated_image_finder_np
                                     imageResult.Stream = imageStream;
                                     ImageCheckResultsForURL.Add(imageResult);
                                 }
-                                catch (Exception e)
+                                catch (Exception)
                                 {
                                     // Only this image is skipped; the page's other images are
                                     // still checked.
-                                    String message = e.Message;
                                     continue;
                                 }
 
@@ -226,7 +218,7 @@ namespace bloated_image_finder_np
                                         // Stored as the name of the compression enum value.
                                         imageResult.Compression = imageInfo.Compression.ToString();
                                     }
-                                    catch (Exception ex) //some images throw a read error i think like .WEBP
+                                    catch (Exception) //some images throw a read error i think like .WEBP
                                     {
 
                                     }
@@ -251,16 +243,13 @@ namespace bloated_image_finder_np
                                                 myimage.StreamSource = imageResult.Stream;
                                                 myimage.EndInit();
 
-                                                int pngheight = myimage.PixelHeight;
-                                                int pngwidth = myimage.PixelWidth;
-
-                                                imageResult.width = pngwidth;
-                                                imageResult.height = pngheight;
+                                                imageResult.width = myimage.PixelWidth;
+                                                imageResult.height = myimage.PixelHeight;
 
                                                 imageResult.Compression = "";
                                             }
 
-                                            catch (Exception ex) //some images throw a read error
+                                            catch (Exception) //some images throw a read error
                                             {
 
                                             }
@@ -278,7 +267,7 @@ namespace bloated_image_finder_np
 
                                                 imageResult.Compression = "";
                                             }
-                                            catch (Exception ex) 
+                                            catch (Exception) 
                                             {
 
                                             }
@@ -295,7 +284,7 @@ namespace bloated_image_finder_np
                                                 imageResult.Compression = "";
                                             }
 
-                                            catch (Exception ex) 
+                                            catch (Exception) 
                                             {
 
                                             }
@@ -318,7 +307,7 @@ namespace bloated_image_finder_np
                                                 imageResult.Compression = "";
                                             }
 
-                                            catch (Exception ex) //some images throw a read error
+                                            catch (Exception) //some images throw a read error
                                             {
 
                                             }
@@ -361,7 +350,7 @@ namespace bloated_image_finder_np
                                             imageResult.Compression = "";
                                             }
 
-                                            catch (Exception ex)
+                                            catch (Exception)
                                             {                                            
                                             }
                                         }
@@ -375,11 +364,10 @@ namespace bloated_image_finder_np
                                 continue;
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             // Swallows per-image errors such as an unparsable page URL in new Uri,
                             // so processing moves on to the next img.
-                            String message = ex.Message;
                         }
                     }
                 }
@@ -393,29 +381,26 @@ namespace bloated_image_finder_np
             {
                 // Each enabled rule is tested independently, so one image can produce up to four
                 // problems.
-                var checkForLargeImageSize = Properties.Settings.Default.CheckForLargeFormats;
-
-                if (checkForLargeImageSize)
+                if (Properties.Settings.Default.CheckForLargeFormats)
                 {
                     if (checkIfGifIsTooLarge(imageCheckResult))
                     {
                         //main problem
                         ImageProblem problem = new ImageProblem();
-                        problem.URLForImage = imageCheckResult.URLForImageAbsolute.ToString();
+                        problem.URLForImage = imageCheckResult.URLForImageAbsolute;
                         problem.URLAddress = URL; 
                         problem.Issue = "Large format image - this image should be a link to text about the animation";
                         ImageProblems.Add(problem);
                     }
                 }
 
-                var checkForSpecificImgSize = Properties.Settings.Default.CheckForImagesAboveSize;
-                if (checkForSpecificImgSize)
+                if (Properties.Settings.Default.CheckForImagesAboveSize)
                 {
                     if (checkIfImageSpecificSize(imageCheckResult))
                     {
                         ImageProblem problem = new ImageProblem();
 
-                        problem.URLForImage = imageCheckResult.URLForImageAbsolute.ToString();
+                        problem.URLForImage = imageCheckResult.URLForImageAbsolute;
                         problem.URLAddress = URL; 
                         // With the default KBSizeToCheckfor of 200 the text reads "Image is above
                         // 200KB".
@@ -424,14 +409,13 @@ namespace bloated_image_finder_np
                     }
                 }
 
-                var checkForImageCompression = Properties.Settings.Default.CheckForImagesNotUsingCompression;
-                if (checkForImageCompression)
+                if (Properties.Settings.Default.CheckForImagesNotUsingCompression)
                 {
                     if (checkIfImageHasNoCompression(imageCheckResult))
                     {
                         ImageProblem problem = new ImageProblem();
 
-                        problem.URLForImage = imageCheckResult.URLForImageAbsolute.ToString();
+                        problem.URLForImage = imageCheckResult.URLForImageAbsolute;
                         problem.URLAddress = URL; 
                         problem.Issue = "Image is not using maximum compression";
                         ImageProblems.Add(problem);
@@ -440,14 +424,13 @@ namespace bloated_image_finder_np
 
                 // A single problem covers both limits; with the defaults the text reads "Image is
                 // above 800 pixels (height) or 1200 pixels (width)".
-                var checkImageMaxSize = Properties.Settings.Default.CheckForImagesWithMoreThanPixels;
-                if (checkImageMaxSize)
+                if (Properties.Settings.Default.CheckForImagesWithMoreThanPixels)
                 {
                     if (checkIfImageMaxSize(imageCheckResult))
                     {
                         ImageProblem problem = new ImageProblem();
 
-                        problem.URLForImage = imageCheckResult.URLForImageAbsolute.ToString();
+                        problem.URLForImage = imageCheckResult.URLForImageAbsolute;
                         problem.URLAddress = URL;
                         problem.Issue = "Image is above " + Properties.Settings.Default.ImagesOverHeight.ToString() + " pixels (height) or " + Properties.Settings.Default.ImagesOverWidth.ToString() + " pixels (width)";
                         ImageProblems.Add(problem);
@@ -473,7 +456,7 @@ namespace bloated_image_finder_np
 
                 binaryReader.ReadInt32();
                 var mainChunk = new string(binaryReader.ReadChars(8));
-                if (mainChunk.ToString() != "WEBPVP8 ")
+                if (mainChunk != "WEBPVP8 ")
                     return new Size(0, 0);
 
 

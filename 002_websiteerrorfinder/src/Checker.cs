@@ -51,7 +51,7 @@ namespace website_error_finder
             {
                 urlToCheck = new Uri(currentURL);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return listOfUrlLinks;
             }
@@ -139,7 +139,7 @@ namespace website_error_finder
             catch (WebException ex)
             {
                 result.error = true;
-                result.details = ex.Message.ToString();
+                result.details = ex.Message;
                 HttpWebResponse response = ex.Response as HttpWebResponse;
                 if (response != null)
                     result.httpCode = ((int)response.StatusCode).ToString();
@@ -147,7 +147,7 @@ namespace website_error_finder
             catch (Exception ex)
             {
                 result.error = true;
-                result.details = ex.Message.ToString();
+                result.details = ex.Message;
             }
 
             return result;

@@ -24,7 +24,7 @@ namespace website_error_finder
 
             _mainWindow = mainWindow;
             // The text box holds the whole setting string, one message per line.
-            this.CommonErrorMessagesTextBox.Text = Properties.Settings.Default.CommonErrorMessages.ToString();
+            this.CommonErrorMessagesTextBox.Text = Properties.Settings.Default.CommonErrorMessages;
             this.Owner = Window.GetWindow(mainWindow);
             this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             this.ShowDialog();

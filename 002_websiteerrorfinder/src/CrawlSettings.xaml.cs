@@ -45,8 +45,7 @@ namespace website_error_finder
             {
                 // int.Parse throws on empty, non-numeric or overflowing text; the catch below
                 // turns that into a message and keeps the dialog open.
-                int delayCount = int.Parse(this.RequestDelayTextbox.Text);
-                Settings.Default.RequestDelayCount = delayCount;
+                Settings.Default.RequestDelayCount = int.Parse(this.RequestDelayTextbox.Text);
                 Settings.Default.Save();
             }
             catch (Exception)
@@ -59,8 +58,7 @@ namespace website_error_finder
             try
             {
                 // Negative and zero values parse without complaint and are stored as entered.
-                int concurrentrequestcount = int.Parse(this.ConcurrentRequestTasksTextbox.Text);
-                Settings.Default.ConcurrentRequestTaskCount = concurrentrequestcount;
+                Settings.Default.ConcurrentRequestTaskCount = int.Parse(this.ConcurrentRequestTasksTextbox.Text);
                 Settings.Default.Save();
             }
             catch (Exception)

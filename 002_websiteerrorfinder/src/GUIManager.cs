@@ -14,7 +14,7 @@ namespace website_error_finder
         //when checks are running
         public static void DisableUnusedGUIForRun()
         {
-            Application.Current.Dispatcher.Invoke(new Action(() => {
+            Application.Current.Dispatcher.Invoke(() => {
                 MainWindow mainWin = Application.Current.MainWindow as MainWindow;
                 mainWin.MainMenu.IsEnabled = false;
                 mainWin.StartButton.IsEnabled = false;
@@ -27,20 +27,19 @@ namespace website_error_finder
 
                 Logger.LoggerOn = true;
                 Logger.AddToActivityLog("Starting checks...");
-            }));
+            });
         }
 
         //ready for start or if they are stopped
         public static void EnableGUIForRun()
         {
-            Application.Current.Dispatcher.Invoke(new Action(() => {
+            Application.Current.Dispatcher.Invoke(() => {
                 MainWindow mainWin = Application.Current.MainWindow as MainWindow;
                 mainWin.MainMenu.IsEnabled = true;
                 mainWin.StartButton.IsEnabled = true;
                 mainWin.StopCheckButton.IsEnabled = false;
                 mainWin.WebsiteURLTextBox.IsEnabled = true;
-            })
-            );
+            });
         }
     }
 }

@@ -21,7 +21,7 @@ namespace website_error_finder
                 return;
 
             //UI related things
-            Application.Current.Dispatcher.Invoke(new Action(() => {
+            Application.Current.Dispatcher.Invoke(() => {
                 MainWindow mainWindow = (MainWindow)Application.Current.MainWindow;
 
                 //dont continue showing up GUI stuff - save it to do at the end for stopping the crawl
@@ -30,7 +30,7 @@ namespace website_error_finder
 
                 //make the latest entry the current entry
                 mainWindow.CurrentActionLabel.Content = "Current activity: " + MessageToAddToLog;
-            }));
+            });
 
             // BlockingCollection makes adding from several crawl threads safe; the time is stored
             // as UTC.

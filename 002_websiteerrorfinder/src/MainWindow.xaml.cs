@@ -79,9 +79,9 @@ namespace website_error_finder
                         }
                     }
                 }
-                catch (WebException ex)
+                catch (WebException)
                 {
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                         {
 
                             MetroWindow mainWindow = Application.Current.MainWindow as MetroWindow;
@@ -90,12 +90,12 @@ namespace website_error_finder
                             DialogManager.ShowMessageAsync(mainWindow, "error",
                                 "Internet connection must be present");
                         }
-                    ));
+                    );
                 }
-                catch (Exception ex)
+                catch (Exception)
 
                 {
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                         {
                             MetroWindow mainWindow = Application.Current.MainWindow as MetroWindow;
 
@@ -103,7 +103,7 @@ namespace website_error_finder
                             DialogManager.ShowMessageAsync(mainWindow, "error",
                                 "Internet connection must be present");
                         }
-                    ));
+                    );
 
 
                 }
@@ -138,7 +138,7 @@ namespace website_error_finder
 
         private void showCrawlSettings(object sender, RoutedEventArgs e)
         {
-            CrawlSettings cs = new CrawlSettings(this);
+            new CrawlSettings(this);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace website_error_finder
                 ResultsGrid.UnselectAllCells();
                 ResultsGrid.Items.Refresh();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -188,12 +188,11 @@ namespace website_error_finder
             }
             try
             {
-                Uri testSite = new Uri(WebsiteURLTextBox.Text);
-                host = testSite.Host;
+                host = new Uri(WebsiteURLTextBox.Text).Host;
             }
             catch
             {
-                ShowErrors ne = new ShowErrors(this, new List<string>() { "This does not look like a full valid URL", "For example http://www.test.com" });
+                new ShowErrors(this, new List<string>() { "This does not look like a full valid URL", "For example http://www.test.com" });
                 return;
             }
 
@@ -202,9 +201,9 @@ namespace website_error_finder
                 // A failed host lookup stops the run before any worker starts.
                 System.Net.Dns.GetHostEntry(host);
             }
-            catch (Exception exEx)
+            catch (Exception)
             {
-                ShowErrors ne = new ShowErrors(this, new List<string>() { "DNS error - this does not appear to be a valid domain name", "For example http://www.test.com" });
+                new ShowErrors(this, new List<string>() { "DNS error - this does not appear to be a valid domain name", "For example http://www.test.com" });
                 return;
             }
 
@@ -292,8 +291,7 @@ namespace website_error_finder
                             }
 
                             Logger.AddToActivityLog("Checking " + UrlToCheck.URLAddress + "....");
-                            Checker c = new Checker();
-                            URLCheckResultObject result = c.PerformCheckOnURL(UrlToCheck, this);
+                            URLCheckResultObject result = new Checker().PerformCheckOnURL(UrlToCheck, this);
                             // The counter is incremented atomically from several workers; its new
                             // value also becomes the result's URLID.
                             result.URLID = Interlocked.Increment(ref PagesCrawledCounter);
@@ -335,12 +333,12 @@ namespace website_error_finder
                             {
                                 // Grid items may only be changed on the UI thread. Each problem is
                                 // inserted at the top so the newest appear first.
-                                Application.Current.Dispatcher.Invoke((Action) (() =>
+                                Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     ResultsGrid.Items.Insert(0, PageProblem);
                                     ResultsGrid.Items.Refresh();
 
-                                }));
+                                });
                             }
 
                         }
@@ -425,7 +423,7 @@ namespace website_error_finder
                         return;
                     }
 
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         var span = DateTime.UtcNow - WhenStarted;
 
@@ -448,7 +446,7 @@ namespace website_error_finder
                         RunDuration.Content = string.Format("Run duration: {0}:{1}:{2}", h, m, s);
 
 
-                    }));
+                    });
 
                 }
             }, tokenSource.Token);
@@ -470,7 +468,7 @@ namespace website_error_finder
         {
             if (ResultsGrid.Items.Count == 0)
             {
-                ShowErrors ne = new ShowErrors(this, new List<string>() { "There are no results to export" });
+                new ShowErrors(this, new List<string>() { "There are no results to export" });
 
                 return;
             }
@@ -504,7 +502,7 @@ namespace website_error_finder
 
         private void editCommonErrorStrings(object sender, RoutedEventArgs e)
         {
-            CommonErrorStrings cs = new CommonErrorStrings(this);
+            new CommonErrorStrings(this);
         }
     }
 

@@ -43,9 +43,9 @@ namespace website_error_finder {
                                 // Only an absolute URL parses here; a relative one throws and is
                                 // resolved against the page's host and scheme below.
                                 try {
-                                    var url = new Uri(node.Attributes["src"].Value);
+                                    new Uri(node.Attributes["src"].Value);
                                     src = node.Attributes["src"].Value;
-                                } catch (Exception ex) {
+                                } catch (Exception) {
                                     var domain = "";
                                     var scheme = "http";
                                     try {
@@ -97,7 +97,7 @@ namespace website_error_finder {
 
 
                                 Logger.AddToActivityLog("Checking image at " + src + "....");
-                            } catch (Exception ex) {
+                            } catch (Exception) {
                                 Console.WriteLine(src);
                             }
                         }
@@ -117,8 +117,8 @@ namespace website_error_finder {
                         foreach (var node in CSSNodes) {
                             var output = new URLDownloadResult();
                             try {
-                                // Inline scripts have no src and throw here, which the per-node
-                                // catch turns into a skip.
+                                // A link without an href throws here, which the per-node catch
+                                // turns into a skip.
                                 if (node.Attributes["href"].Value == null || node.Attributes["href"].Value.Length <= 2) continue;
                                 if (node.Attributes["href"].Value.StartsWith("//"))
                                     node.Attributes["href"].Value = "https:" + node.Attributes["href"].Value;
@@ -126,9 +126,9 @@ namespace website_error_finder {
                                 Interlocked.Increment(ref DataHolder.FilesLoaded);
 
                                 try {
-                                    var url = new Uri(node.Attributes["href"].Value);
+                                    new Uri(node.Attributes["href"].Value);
                                     src = node.Attributes["href"].Value;
-                                } catch (Exception ex) {
+                                } catch (Exception) {
                                     var domain = "";
                                     var scheme = "http";
                                     try {
@@ -164,7 +164,7 @@ namespace website_error_finder {
                                 }
 
                                 Logger.AddToActivityLog("Checking CSS file at " + src + "....");
-                            } catch (Exception ex) {
+                            } catch (Exception) {
                                 Console.WriteLine(src);
                             }
                         }
@@ -190,9 +190,9 @@ namespace website_error_finder {
                                 Interlocked.Increment(ref DataHolder.FilesLoaded);
 
                                 try {
-                                    var url = new Uri(node.Attributes["src"].Value);
+                                    new Uri(node.Attributes["src"].Value);
                                     src = node.Attributes["src"].Value;
-                                } catch (Exception ex) {
+                                } catch (Exception) {
                                     var domain = "";
                                     var scheme = "http";
                                     try {
@@ -231,7 +231,7 @@ namespace website_error_finder {
                                 }
 
                                 Logger.AddToActivityLog("Checking JavaScript file at " + src + "....");
-                            } catch (Exception ex) {
+                            } catch (Exception) {
                                 Console.WriteLine(src);
                             }
                         }
